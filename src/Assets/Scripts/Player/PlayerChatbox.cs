@@ -1,0 +1,76 @@
+using Survival.Management;
+using Photon;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+
+namespace Survival.Player
+{
+    public class PlayerChatbox : Photon.MonoBehaviour
+    {
+        private void Start()
+        {
+            UIManager.Instance.SetChatBox(false);
+        }
+
+        private void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Return))
+            {
+                if (UIManager.Instance.GetChatBox().text != "")
+                {
+                    Message temp = new Message();
+                    temp.text = "[" + GetComponent<PlayerBase>().DisplayName + "]: " + UIManager.Instance.GetChatBox().text;
+                    temp.messageType = Message.MESSAGETYPE.PLAYER;
+
+                    InvokeMessage(temp);
+                }
+                else
+                {
+                    if (!UIManager.Instance.GetChatBox().isFocused)
+                    {
+                        UIManager.Instance.GetChatBox().interactable = true;
+                        UIManager.Instance.GetChatBox().ActivateInputField();
+                    }    
+                }
+            }
+        }
+
+        public void InvokeMessage(Message message)
+        {
+            byte[] Message = Util.StringToBytes(message.text);
+
+            StartCoroutine(SendMessage(PhotonTargets.All, Message));
+
+            UIManager.Instance.GetChatBox().text = "";
+            UIManager.Instance.SetChatBox(false);
+        }
+
+        private IEnumerator SendMessage(PhotonTargets targets, byte[] Message)
+        {
+            yield return new WaitUntil(() => UIManager.Instance != null);
+            photonView.RPC("RpcMessage", targets, Message);
+        }
+
+        [PunRPC]
+        public void RpcMessage(byte[] Message, PhotonMessageInfo Info)
+        {
+            string str = Util.BytesToString(Message);
+
+            Message message = new Message()
+            {
+                text = str,
+                messageType = global::Message.MESSAGETYPE.PLAYER
+            };
+
+            AddChatBox(message);
+        }
+
+        private void AddChatBox(Message message)
+        {
+            GameObject textObject = Instantiate(UIManager.Instance.GetTextObject(), UIManager.Instance.GetChatPanel().transform);
+            textObject.GetComponent<TMP_Text>().text = message.text;
+        }
+    }
+}
