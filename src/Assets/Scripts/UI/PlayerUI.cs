@@ -29,6 +29,11 @@ namespace Survival.Player
                 return;
 
             this.UserInterface = UIManager.Instance;
+            this.UpdateUI += UpdateHealthBar;
+            this.UpdateUI += UpdateHungerBar;
+            this.UserInterface.GetVideoSettingsButton().onClick.AddListener(() => ToggleMenu(this.UserInterface.GetVideoSettingsMenu()));
+            this.UserInterface.GetAudioSettingsButton().onClick.AddListener(() => ToggleMenu(this.UserInterface.GetAudioSettingsMenu()));
+            this.UserInterface.GetControlsButton().onClick.AddListener(() => ToggleMenu(this.UserInterface.GetControlsMenu()));
 
             StartCoroutine(ScreenFadeIn());
         }
