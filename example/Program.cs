@@ -126,8 +126,8 @@ public static class Scene
                 + $" health={state.currentHealth:F1} ({ui.GetHealthBar().fillAmount:F2}) hunger={state.currentHunger:F1} ({ui.GetHungerBar().fillAmount:F2})"
                 : $" | {view.owner.NickName} {view.transform.position} health={state.currentHealth:F1}";
         }
-        IEnumerable<GameObject> menus = ui.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name.EndsWith("Menu") && g.activeSelf);
-        screen += $" menus=[{string.Join(",", menus.Select(m => m.name))}] cursor={(Cursor.visible ? "shown" : "hidden")},{Cursor.lockState}\n";
+        IEnumerable<GameObject> open = ui.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => (g.name.EndsWith("Menu") || g.name == "ScreenOverlay") && g.activeSelf);
+        screen += $" open=[{string.Join(",", open.Select(m => m.name))}] cursor={(Cursor.visible ? "shown" : "hidden")},{Cursor.lockState}\n";
         foreach (Transform text in ui.GetChatPanel().transform.Cast<Transform>().Skip(ChatLines))
         {
             screen += text.GetComponent<TMP_Text>().text + "\n";
