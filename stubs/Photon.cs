@@ -48,7 +48,6 @@ public class PhotonStream
 
 public class PhotonView : UnityEngine.MonoBehaviour
 {
-    public int viewID;
     public PhotonPlayer owner;
 
     public PhotonStream Sent { get; private set; } // what OnPhotonSerializeView wrote in the last frame
@@ -107,9 +106,7 @@ public static class PhotonNetwork
         GameObject copy = Object.Instantiate(GameObject.All.First(g => g.asset && g.name == prefabName), null);
         copy.transform.position = position;
         copy.transform.rotation = rotation;
-        PhotonView view = copy.GetComponent<PhotonView>();
-        view.owner = owner;
-        view.viewID = ++lastID;
+        copy.GetComponent<PhotonView>().owner = owner;
         return copy;
     }
 
