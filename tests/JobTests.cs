@@ -135,7 +135,7 @@ public class JobTests
     }
 
     [Fact]
-    public void HungerFallsTheBarsFollowAndAnEmptyStomachDrainsHealth()
+    public void HungerFallsTheBarsFollowAndAnEmptyStomachDrainsHealthToDeath()
     {
         PlayerState player = Start();
         UIManager ui = UIManager.Instance;
@@ -150,6 +150,9 @@ public class JobTests
         Assert.Equal(69.5f, player.currentHealth, 3);
         Assert.Equal(0, ui.GetHungerBar().fillAmount);
         Assert.Equal(0.695, ui.GetHealthBar().fillAmount, 3);
+        player.currentHealth = 0.005f;
+        Play("");
+        Assert.True(player.IsDead);
     }
 
     [Fact]
@@ -161,8 +164,8 @@ public class JobTests
         Vector3 at = body.position;
         Play("Vertical=1 *10");
         Assert.Equal((true, at, 1), (box.isFocused, body.position, Chat.Length));
-        Play("type hello", "Return");
-        Assert.Equal(("[Alice]: hello", 2, "", false), (Chat.Last(), Chat.Length, box.text, box.isFocused));
+        Play("type héllo", "Return");
+        Assert.Equal(("[Alice]: héllo", 2, "", false), (Chat.Last(), Chat.Length, box.text, box.isFocused));
     }
 
     [Fact]

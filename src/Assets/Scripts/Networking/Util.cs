@@ -5,11 +5,11 @@ public class Util : MonoBehaviour
 {
     public static byte[] StringToBytes(string String)
     {
-        return Encoding.ASCII.GetBytes(String);
+        return Encoding.UTF8.GetBytes(String);
     }
 
     public static string BytesToString(byte[] Bytes)
     {
-        return Encoding.ASCII.GetString(Bytes);
+        return Encoding.UTF8.GetString(Bytes);
     }
 }

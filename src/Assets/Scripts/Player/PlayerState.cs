@@ -93,7 +93,7 @@ namespace Survival.Player
             }
         }
 
-        private void Die()
+        public void Die()
         {
             this.IsDead = true;
 

@@ -178,6 +178,9 @@ namespace Survival.Player
                 player.currentHunger = 0;
                 UserInterface.GetHungerBar().fillAmount = 0;
                 player.currentHealth -= 0.5f * Time.deltaTime;
+
+                if (player.currentHealth <= 0f && !player.IsDead)
+                    player.Die();
             }
             else
             {
