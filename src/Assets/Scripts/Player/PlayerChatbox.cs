@@ -39,29 +39,27 @@ namespace Survival.Player
 
         public void InvokeMessage(Message message)
         {
-            byte[] Message = Util.StringToBytes(message.text);
+            byte[] bytes = Util.StringToBytes(message.text);
 
-            StartCoroutine(SendMessage(PhotonTargets.All, Message));
+            StartCoroutine(SendMessage(PhotonTargets.All, bytes));
 
             UIManager.Instance.GetChatBox().text = "";
             UIManager.Instance.SetChatBox(false);
         }
 
-        private IEnumerator SendMessage(PhotonTargets targets, byte[] Message)
+        private IEnumerator SendMessage(PhotonTargets targets, byte[] bytes)
         {
             yield return new WaitUntil(() => UIManager.Instance != null);
-            photonView.RPC("RpcMessage", targets, Message);
+            photonView.RPC("RpcMessage", targets, bytes);
         }
 
         [PunRPC]
-        public void RpcMessage(byte[] Message, PhotonMessageInfo Info)
+        public void RpcMessage(byte[] bytes, PhotonMessageInfo Info)
         {
-            string str = Util.BytesToString(Message);
-
             Message message = new Message()
             {
-                text = str,
-                messageType = global::Message.MESSAGETYPE.PLAYER
+                text = Util.BytesToString(bytes),
+                messageType = Message.MESSAGETYPE.PLAYER
             };
 
             AddChatBox(message);
