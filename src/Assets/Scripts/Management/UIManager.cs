@@ -124,7 +124,7 @@ namespace Survival.Management
 
         public bool IsUI()
         {
-            if (GetChatBox().isFocused || GetPauseMenu().activeSelf || !((UnityEngine.EventSystems.UIBehaviour)GetScreenOverlay()).IsDestroyed() || GetInventoryMenu().activeSelf)
+            if (GetChatBox().isFocused || GetPauseMenu().activeSelf || !GetScreenOverlay().IsDestroyed() || GetInventoryMenu().activeSelf)
                 return true;
             else
                 return false;

@@ -83,7 +83,7 @@ namespace Survival.Player
             currentHealth -= damage;
 
             // Update UI Bars
-            if ((GetComponent<PlayerUI>().UpdateUI) != null)
+            if (GetComponent<PlayerUI>().UpdateUI != null)
                 GetComponent<PlayerUI>().UpdateUI();
             
 
@@ -126,7 +126,7 @@ namespace Survival.Player
             transform.rotation = Quaternion.identity;
 
             // Update UI Bars
-            if ((this.GetComponent<PlayerUI>().UpdateUI) != null)
+            if (this.GetComponent<PlayerUI>().UpdateUI != null)
                 this.GetComponent<PlayerUI>().UpdateUI();
         }
 

@@ -46,7 +46,7 @@ namespace Survival.Player
             this.CheckForUI();
             this.CheckForInput();
 
-            if ((UpdateUI != null))
+            if (UpdateUI != null)
                 UpdateUI();
         }
 
@@ -74,13 +74,13 @@ namespace Survival.Player
                 }
                 else
                 {
-                    ToggleMenu(Singleton<UIManager>.Instance.GetPauseMenu());
+                    ToggleMenu(UIManager.Instance.GetPauseMenu());
                 }
             }
 
             // Main Menu -> In Game
             if (Input.GetButtonDown("Inventory"))
-                ToggleMenu(Singleton<UIManager>.Instance.GetInventoryMenu());
+                ToggleMenu(UIManager.Instance.GetInventoryMenu());
         }
 
         /// <summary>
@@ -88,11 +88,11 @@ namespace Survival.Player
         /// </summary>
         public void CloseAllUI()
         {
-            ToggleMenu(Singleton<UIManager>.Instance.GetPauseMenu(), false);
-            ToggleMenu(Singleton<UIManager>.Instance.GetInventoryMenu(), false);
-            ToggleMenu(Singleton<UIManager>.Instance.GetVideoSettingsMenu(), false);
-            ToggleMenu(Singleton<UIManager>.Instance.GetAudioSettingsMenu(), false);
-            ToggleMenu(Singleton<UIManager>.Instance.GetControlsMenu(), false);
+            ToggleMenu(UIManager.Instance.GetPauseMenu(), false);
+            ToggleMenu(UIManager.Instance.GetInventoryMenu(), false);
+            ToggleMenu(UIManager.Instance.GetVideoSettingsMenu(), false);
+            ToggleMenu(UIManager.Instance.GetAudioSettingsMenu(), false);
+            ToggleMenu(UIManager.Instance.GetControlsMenu(), false);
         }
 
         /// <summary>
