@@ -5,21 +5,21 @@ namespace Survival.Player
 {
     public class PlayerMovement : Photon.MonoBehaviour
     {
-        private Rigidbody Rigidbdy;
+        private Rigidbody PlayerRigidbody;
 
         public Camera MainCamera;
 
-        private Vector3 SelfPosition;
-        private Quaternion SelfRotation;
+        private Vector3 NetworkPosition;
+        private Quaternion NetworkRotation;
 
         private readonly float JumpForce = 3f;
         private readonly float CameraRotationLimit = 65f;
         private readonly float MouseSensitivity = 1f;
-        private readonly float R_MaxSpeed = 2f; 
-        private readonly float R_MaxSpeedMultiplier = 1.5f;
+        private readonly float WalkSpeed = 2f; 
+        private readonly float SprintMultiplier = 1.5f;
 
         private float MaxSpeed {
-            get { return R_MaxSpeed * (!Input.GetButton("Sprint") ? 1 : R_MaxSpeedMultiplier); }
+            get { return WalkSpeed * (!Input.GetButton("Sprint") ? 1 : SprintMultiplier); }
         }
 
         private float yaw = 0.0f;
@@ -37,7 +37,7 @@ namespace Survival.Player
                 return;
             }
 
-            this.Rigidbdy = GetComponent<Rigidbody>();
+            this.PlayerRigidbody = GetComponent<Rigidbody>();
 
             MainCamera.gameObject.SetActive(true);
 
@@ -81,8 +81,8 @@ namespace Survival.Player
 
         void SmoothNetworkMovement()
         {
-            transform.position = Vector3.Lerp(transform.position, this.SelfPosition, Time.deltaTime * SmoothSpeed);
-            transform.rotation = Quaternion.Lerp(transform.rotation, this.SelfRotation, Time.deltaTime * SmoothSpeed);
+            transform.position = Vector3.Lerp(transform.position, this.NetworkPosition, Time.deltaTime * SmoothSpeed);
+            transform.rotation = Quaternion.Lerp(transform.rotation, this.NetworkRotation, Time.deltaTime * SmoothSpeed);
         }
 
         void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
@@ -94,8 +94,8 @@ namespace Survival.Player
             }
             else
             {
-                this.SelfPosition = (Vector3)stream.ReceiveNext();
-                this.SelfRotation = (Quaternion)stream.ReceiveNext();
+                this.NetworkPosition = (Vector3)stream.ReceiveNext();
+                this.NetworkRotation = (Quaternion)stream.ReceiveNext();
             }
         }
 
@@ -126,7 +126,7 @@ namespace Survival.Player
             // Add force to rigidbody, in order to jump with player
             if(Input.GetButtonDown("Jump") && IsGrounded())
             {
-                Rigidbdy.AddForce(Vector3.up * JumpForce, ForceMode.Impulse);
+                PlayerRigidbody.AddForce(Vector3.up * JumpForce, ForceMode.Impulse);
             }
         }
     }
