@@ -93,9 +93,9 @@ namespace Survival.Player
 
         public void DisableComponents()
         {
-            foreach (Behaviour components in PlayerComponents)
+            foreach (Behaviour component in PlayerComponents)
             {
-                components.enabled = false;
+                component.enabled = false;
             }
         }
     }

@@ -55,8 +55,7 @@ namespace Survival.Player
             currentHealth = MaxHealth;
             currentHunger = MaxHunger;
 
-            int i;
-            for (i = 0; i < ActiveComponents.Length; i++)
+            for (int i = 0; i < ActiveComponents.Length; i++)
             {
                 ActiveComponents[i].enabled = ActiveComponents[i] ? true : false;
             }
@@ -97,8 +96,7 @@ namespace Survival.Player
         {
             this.IsDead = true;
 
-            int i;
-            for (i = 0; i < ActiveComponents.Length; i++)
+            for (int i = 0; i < ActiveComponents.Length; i++)
             {
                 ActiveComponents[i].enabled = false;
             }
@@ -119,8 +117,7 @@ namespace Survival.Player
             this.ResetPlayer();
 
             // Set player to a spawn position
-            Vector3 SpawnPosition = GameManager.Instance.GetSpawnPosition();
-            transform.position = SpawnPosition;
+            transform.position = GameManager.Instance.GetSpawnPosition();
 
             // Reset the Player rotationi
             transform.rotation = Quaternion.identity;
@@ -138,7 +135,7 @@ namespace Survival.Player
                 WasEnabled[i] = ActiveComponents[i].enabled;
             }
 
-            GetComponent<PlayerState>().ResetPlayer();
+            this.ResetPlayer();
             GetComponent<PlayerConfiguration>().SetConfigProperties();
         }
     }

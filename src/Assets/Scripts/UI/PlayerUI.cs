@@ -162,8 +162,7 @@ namespace Survival.Player
                     player.currentHealth = player.MaxHealth;
                 }
 
-                float calc_Health = player.currentHealth / player.MaxHealth;
-                UserInterface.GetHealthBar().fillAmount = calc_Health;
+                UserInterface.GetHealthBar().fillAmount = player.currentHealth / player.MaxHealth;
                 Mathf.Clamp(player.currentHealth, 0, player.MaxHealth);
                 
             }
@@ -189,8 +188,7 @@ namespace Survival.Player
                     player.currentHunger = player.MaxHunger;
                 }
 
-                float calc_Health = player.currentHunger / player.MaxHunger;
-                UserInterface.GetHungerBar().fillAmount = calc_Health;
+                UserInterface.GetHungerBar().fillAmount = player.currentHunger / player.MaxHunger;
             }
         }
     }    
